@@ -1,8 +1,6 @@
 using System;
 using Lordedor.Cp.Api;
-using Lordedor.Cp.Api.Voids;
 using Lordedor.Common;
-using Lordedor.Utils;
 using UnityEngine;
 
 /// <summary>

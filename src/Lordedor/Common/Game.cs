@@ -1,5 +1,4 @@
 using System;
-using Lordedor.Utils;
 
 namespace Lordedor.Common
 {

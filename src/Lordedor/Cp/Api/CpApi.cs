@@ -51,15 +51,11 @@ namespace Lordedor.Cp.Api
             }
         }
 
-        /// <summary>
-        /// URL is built with no slash, unlike the other calls, so the base URL must end with one
-        /// for this path to join.
-        /// </summary>
         public string Test(string s1, string s2)
         {
             try
             {
-                string sUrl = _sBaseUrl + "Test";
+                string sUrl = _sBaseUrl + "/Test";
 
                 var form = new WWWForm();
                 form.AddField("s1", s1);
@@ -710,8 +706,7 @@ namespace Lordedor.Cp.Api
                 #region [ Async ]
 
                 /// <summary>
-                /// A transport error sets Error but leaves Cancelled false, unlike the int
-                /// overload.
+                /// A transport error sets Error and Cancelled, as in the int overload.
                 /// </summary>
                 public IEnumerator GetPrefAsync(String sKey, float fDefaultValue)
                 {
@@ -732,6 +727,7 @@ namespace Lordedor.Cp.Api
                         if (www.error != null)
                         {
                             evntArgs.Error = new LordedorException(LordedorException.ErrorCodes.Unknown, www.error);
+                            evntArgs.Cancelled = true;
                         }
                         else
                         {
@@ -801,7 +797,7 @@ namespace Lordedor.Cp.Api
                 #region [ Async ]
 
                 /// <summary>
-                /// As with the float overload, a transport error leaves Cancelled false.
+                /// As with the float overload, a transport error sets Error and Cancelled.
                 /// </summary>
                 public IEnumerator GetPrefAsync(String sKey, string sDefaultValue)
                 {
@@ -821,6 +817,7 @@ namespace Lordedor.Cp.Api
                         if (www.error != null)
                         {
                             evntArgs.Error = new LordedorException(LordedorException.ErrorCodes.Unknown, www.error);
+                            evntArgs.Cancelled = true;
                         }
                         else
                         {
