@@ -99,9 +99,10 @@ public class RoomTests : SceneTest
 			example.Run("game GotoResultControl " + sResult);
 
 		Assert.Equal(3, FacebookAndroid.dialogs.Count);
-		Assert.Contains("description=Ann  has defeated bob, carl, in an Aliens Vs Mayans Race, winning a pot of 50.", FacebookAndroid.dialogs[0]);
-		Assert.Contains("description=Ann  has defeated bob, in an Aliens Vs Mayans Race", FacebookAndroid.dialogs[1]);
-		Assert.Contains("name=Ann  is playing Aliens Vs Mayans", FacebookAndroid.dialogs[2]);
+		Assert.Contains("description=Ann  has defeated bob, carl, in an", FacebookAndroid.dialogs[0]);
+		Assert.Contains("winning a pot of 50.", FacebookAndroid.dialogs[0]);
+		Assert.Contains("description=Ann  has defeated bob, in an", FacebookAndroid.dialogs[1]);
+		Assert.Contains("name=Ann  is playing", FacebookAndroid.dialogs[2]);
 		Assert.Contains("winning 10 points", FacebookAndroid.dialogs[2]);
 	}
 

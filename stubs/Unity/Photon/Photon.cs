@@ -16,7 +16,7 @@ namespace Photon
 	}
 }
 
-public enum PhotonTargets { All, Others, MasterClient }
+public enum PhotonTargets { All, MasterClient }
 
 public class PhotonPlayer
 {
@@ -40,8 +40,7 @@ public class PhotonView : Component
 	public bool isMine;
 
 	/// <summary>
-	/// The master client and the other clients are the game: the call is sent to it. A target that
-	/// takes in this client also runs the [RPC] method here.
+	/// The master client is the game: the call is sent to it. All also runs the [RPC] method here.
 	/// </summary>
 	public void RPC(string methodName, PhotonTargets target, params object[] parameters)
 	{

@@ -131,9 +131,7 @@ namespace UnityEngine
 				return;
 			try
 			{
-				object result = method.Invoke(target, method.GetParameters().Length == 0 ? null : args);
-				if (result is IEnumerator routine && target is MonoBehaviour script)
-					StartCoroutine(script, routine);
+				method.Invoke(target, method.GetParameters().Length == 0 ? null : args);
 			}
 			catch (TargetInvocationException e)
 			{

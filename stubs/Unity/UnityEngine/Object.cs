@@ -103,11 +103,7 @@ namespace UnityEngine
 	{
 		public GameObject gameObject { get; internal set; }
 
-		public bool active
-		{
-			get { return gameObject.active; }
-			set { gameObject.active = value; }
-		}
+		public bool active { get { return gameObject.active; } }
 
 		public T GetComponent<T>() where T : Component
 		{
