@@ -58,6 +58,7 @@ namespace UnityEngine
 
 		public static void Step()
 		{
+			_frame++;
 			foreach (MonoBehaviour script in Scripts().Where(s => !s._started))
 			{
 				script._started = true;
@@ -86,7 +87,6 @@ namespace UnityEngine
 			_toDestroy.Clear();
 			Input.keysDown.Clear();
 			time += DeltaTime;
-			_frame++;
 		}
 
 		public static void Reset()
