@@ -149,10 +149,11 @@ public class ControlPointManager : MonoBehaviour
             }
             else
             {
-                // Error is cast to LordedorException. Codes not listed, such as AuthorizationError
-                // from CheckErrors case -4, fall to default and show no dialog.
+                // Error is cast to LordedorException. A room that refuses this player
+                // (AuthorizationError, CheckErrors case -4) shows the same dialog as a wrong code.
                 switch (((LordedorException)(e.Error)).ErrorCode)
                 {
+                    case LordedorException.ErrorCodes.AuthorizationError:
                     case LordedorException.ErrorCodes.InvalidOperationError:
                         _uiManager.ShowLoadingDialog("Invalid Code", "try again!", true, false);
                         break;

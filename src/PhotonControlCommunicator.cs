@@ -59,6 +59,9 @@ public class PhotonControlCommunicator : Photon.MonoBehaviour
 			
 			Debug.Log(uiManager != null?"UIManager encontrado" : "UiManager nulo");
 			
+			//only the owner sends its player data; other players' copies send nothing
+			if(!photonView.isMine)
+				return;
 			
 			LordedorId = controlPointManager.Userprofile.UserID;
 			FacebookID = uiManager.sFacebookID;
@@ -96,11 +99,13 @@ public class PhotonControlCommunicator : Photon.MonoBehaviour
 		
 		void OnPhotonSerializeView( PhotonStream stream, PhotonMessageInfo info ){
 			
-			stream.SendNext(uiManager.accVector3);
-			stream.SendNext(uiManager.bGasButton);
-			stream.SendNext(uiManager.bBreakButton);
-			stream.SendNext(uiManager.bFire1Button);
-			stream.SendNext(uiManager.bFire2Button);
+			if(stream.isWriting){
+				stream.SendNext(uiManager.accVector3);
+				stream.SendNext(uiManager.bGasButton);
+				stream.SendNext(uiManager.bBreakButton);
+				stream.SendNext(uiManager.bFire1Button);
+				stream.SendNext(uiManager.bFire2Button);
+			}
 			
 		}
 		

@@ -468,6 +468,7 @@ public class UIManager : MonoBehaviour {
 				pConnect.gameObject.SetActiveRecursively(true);
 				pControlSelection.gameObject.SetActiveRecursively(false);
 				pAccelerometer.gameObject.SetActiveRecursively(false);
+				pJoystick.gameObject.SetActiveRecursively(false);
 				pFacebook.gameObject.SetActiveRecursively(false);
 				pResults.gameObject.SetActiveRecursively(false);
 				pLoading.gameObject.SetActiveRecursively(false);
@@ -489,6 +490,7 @@ public class UIManager : MonoBehaviour {
 				pConnect.gameObject.SetActiveRecursively(false);
 				pControlSelection.gameObject.SetActiveRecursively(true);
 				pAccelerometer.gameObject.SetActiveRecursively(false);
+				pJoystick.gameObject.SetActiveRecursively(false);
 				pFacebook.gameObject.SetActiveRecursively(false);
 				pResults.gameObject.SetActiveRecursively(false);
 				pLoading.gameObject.SetActiveRecursively(false);
@@ -505,6 +507,7 @@ public class UIManager : MonoBehaviour {
 				pConnect.gameObject.SetActiveRecursively(false);
 				pControlSelection.gameObject.SetActiveRecursively(false);
 				pAccelerometer.gameObject.SetActiveRecursively(true);
+				pJoystick.gameObject.SetActiveRecursively(false);
 				pFacebook.gameObject.SetActiveRecursively(false);
 				pResults.gameObject.SetActiveRecursively(false);
 				pLoading.gameObject.SetActiveRecursively(false);
@@ -521,6 +524,7 @@ public class UIManager : MonoBehaviour {
 				pConnect.gameObject.SetActiveRecursively(false);
 				pControlSelection.gameObject.SetActiveRecursively(false);
 				pAccelerometer.gameObject.SetActiveRecursively(false);
+				pJoystick.gameObject.SetActiveRecursively(true);
 				pFacebook.gameObject.SetActiveRecursively(false);
 				pResults.gameObject.SetActiveRecursively(false);
 				pLoading.gameObject.SetActiveRecursively(false);
@@ -536,6 +540,7 @@ public class UIManager : MonoBehaviour {
 				pConnect.gameObject.SetActiveRecursively(false);
 				pControlSelection.gameObject.SetActiveRecursively(false);
 				pAccelerometer.gameObject.SetActiveRecursively(false);
+				pJoystick.gameObject.SetActiveRecursively(false);
 				pFacebook.gameObject.SetActiveRecursively(true);
 				pResults.gameObject.SetActiveRecursively(false);
 				pLoading.gameObject.SetActiveRecursively(false);
@@ -551,6 +556,7 @@ public class UIManager : MonoBehaviour {
 				pConnect.gameObject.SetActiveRecursively(false);
 				pControlSelection.gameObject.SetActiveRecursively(false);
 				pAccelerometer.gameObject.SetActiveRecursively(false);
+				pJoystick.gameObject.SetActiveRecursively(false);
 				pFacebook.gameObject.SetActiveRecursively(false);
 				pResults.gameObject.SetActiveRecursively(true);
 				pLoading.gameObject.SetActiveRecursively(false);
@@ -565,6 +571,7 @@ public class UIManager : MonoBehaviour {
 				pConnect.gameObject.SetActiveRecursively(false);
 				pControlSelection.gameObject.SetActiveRecursively(false);
 				pAccelerometer.gameObject.SetActiveRecursively(false);
+				pJoystick.gameObject.SetActiveRecursively(false);
 				pFacebook.gameObject.SetActiveRecursively(false);
 				pResults.gameObject.SetActiveRecursively(false);
 				pLoading.gameObject.SetActiveRecursively(true);

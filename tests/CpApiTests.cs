@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using Lordedor.Common;
 using Lordedor.Cp.Api;
 using UnityEngine;
@@ -62,6 +63,29 @@ public class CpApiTests : SceneTest
 	}
 
 	[Fact]
+	public void FloatPrefsTravelInTheInvariantFormatUnderACommaCulture()
+	{
+		Assert.True(_api.Login("token-bob"));
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		// Set on a phone with a comma culture, read back there and on a phone with a dot culture.
+		CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+		try
+		{
+			_api.SetPref("volume", 1.5f);
+			Assert.False(Await(_api.SetPrefAsync("grip", 0.75f)).Cancelled);
+			Assert.Equal(2.5f, _api.GetPref("unset", 2.5f));
+			Assert.Equal(2.5f, Await(_api.GetPrefAsync("unset", 2.5f)).UserState);
+			CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
+			Assert.Equal(1.5f, _api.GetPref("volume", 0f));
+			Assert.Equal(0.75f, Await(_api.GetPrefAsync("grip", 0f)).UserState);
+		}
+		finally
+		{
+			CultureInfo.CurrentCulture = culture;
+		}
+	}
+
+	[Fact]
 	public void UnknownTokenGivesAnInvalidSession()
 	{
 		Assert.False(_api.Login("token-nobody"));
@@ -93,6 +117,9 @@ public class CpApiTests : SceneTest
 	{
 		Assert.True(_api.Login("token-ann"));
 		example.service.sessions.Clear();
+		Assert.Throws<LordedorException>(() => _api.SetPref("laps", 1));
+		Assert.Throws<LordedorException>(() => _api.SetPref("volume", 1f));
+		Assert.Throws<LordedorException>(() => _api.SetPref("car", "red"));
 
 		foreach (System.Collections.IEnumerator call in new[] { _api.GetPrefAsync("laps", 1), _api.GetPrefAsync("volume", 1f), _api.GetPrefAsync("car", "red"), _api.SetPrefAsync("car", "red") })
 		{

@@ -9,6 +9,8 @@ public class RoomTests : SceneTest
 	public void JoiningByCodeConnectsToTheRoomAndSendsThePlayerData()
 	{
 		Join();
+		// Another player's communicator appears here too: its copy sends nothing.
+		PhotonNetwork.prefabs["PhotonControlCommunicator"]().SendMessage("OnPhotonInstantiate", new PhotonMessageInfo());
 
 		Assert.Equal("127.0.0.1:5055", PhotonNetwork.server);
 		Assert.Equal("Race One", PhotonNetwork.room);
@@ -42,8 +44,8 @@ public class RoomTests : SceneTest
 		SignIn();
 		example.Run("type shut");
 		example.Run("tap onConnectButtonPressed");
-		// A locked room's AuthorizationError has no dialog of its own.
-		AssertDialog("Loading...", "\nConnecting to server");
+		// A locked room refuses the player: AuthorizationError.
+		AssertDialog("Invalid Code", "try again!");
 
 		example.service.sessions.Clear();
 		example.Run("type race1");
@@ -81,8 +83,13 @@ public class RoomTests : SceneTest
 		Vector3 tilt = (Vector3)PhotonGame.stream[0];
 		Assert.Equal((0.25f, 0f, 0.5f), (tilt.x, tilt.y, tilt.z));
 
+		Ui.SwitchPanel(UIManager.PanelState.JOYSTICK_CONTROL);
+		Assert.True(Ui.pJoystick.active);
+		Assert.False(Ui.pAccelerometer.active);
+
 		example.Run("game GotoResultControl 1 300 900 2 3");
 		Assert.True(Ui.pResults.active);
+		Assert.False(Ui.pJoystick.active);
 		Assert.Equal(new[] { "$300", "900", "2", "nd" }, new[] { Ui.lblWonCash.text, Ui.lblWonScore.text, Ui.lblFinalResult.text, Ui.lblPrefix.text });
 
 		example.Run("game GotoRegisterControl");

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Reflection;
 using System.Runtime.Serialization;
@@ -166,8 +167,8 @@ namespace Lordedor.Common
         }
 
         /// <summary>
-        /// float.Parse uses the current culture, so "1.5" can fail under a locale with a comma
-        /// decimal separator and yield 0.
+        /// Reads the service's invariant format ("1.5") whatever the current culture. Returns 0 on
+        /// any parse failure.
         /// </summary>
         public static float XmlToFloat(string sFloat)
         {
@@ -177,7 +178,7 @@ namespace Lordedor.Common
                 xmlDoc.LoadXml(sFloat);
                 if (xmlDoc.DocumentElement != null)
                 {
-                    return float.Parse(xmlDoc.DocumentElement.InnerText);
+                    return float.Parse(xmlDoc.DocumentElement.InnerText, CultureInfo.InvariantCulture);
                 }
                 return 0.0f;
             }

@@ -29,6 +29,8 @@ public class PhotonMessageInfo
 public class PhotonStream
 {
 	public readonly List<object> values = new List<object>();
+	/// <summary>This client only writes streams, those of its own views, which the game reads.</summary>
+	public readonly bool isWriting = true;
 
 	public void SendNext(object obj) { values.Add(obj); }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Globalization;
 using Lordedor.Common;
 using UnityEngine;
 
@@ -374,6 +375,8 @@ namespace Lordedor.Cp.Api
                             while (!www.isDone)
                             {
                             }
+                            if (www.error != null)
+                                throw new LordedorException(LordedorException.ErrorCodes.Unknown, www.error);
                             return;
                         }
                         catch (Exception e)
@@ -438,14 +441,14 @@ namespace Lordedor.Cp.Api
                             var form = new WWWForm();
                             form.AddField("sSessionKey", _cpSession.SessionKey);
                             form.AddField("sKey", sKey);
-                            // ToString uses the current culture, so the server may receive a comma
-                            // decimal separator.
-                            form.AddField("fValue", fValue.ToString());
+                            form.AddField("fValue", fValue.ToString(CultureInfo.InvariantCulture));
 
                             var www = new WWW(url, form);
                             while (!www.isDone)
                             {
                             }
+                            if (www.error != null)
+                                throw new LordedorException(LordedorException.ErrorCodes.Unknown, www.error);
                             return;
                         }
                         catch (Exception e)
@@ -472,7 +475,7 @@ namespace Lordedor.Cp.Api
                         var form = new WWWForm();
                         form.AddField("sSessionKey", _cpSession.SessionKey);
                         form.AddField("sKey", sKey);
-                        form.AddField("fValue", fValue.ToString());
+                        form.AddField("fValue", fValue.ToString(CultureInfo.InvariantCulture));
                         var www = new WWW(url, form);
 
                         yield return www;
@@ -498,7 +501,7 @@ namespace Lordedor.Cp.Api
                 #region [ Sync ]
 
                 /// <summary>
-                /// A failed request is ignored, as in the other blocking setters.
+                /// A failed request throws, as in the other blocking setters.
                 /// </summary>
                 public void SetPref(String sKey, string sValue)
                 {
@@ -517,6 +520,8 @@ namespace Lordedor.Cp.Api
                             while (!www.isDone)
                             {
                             }
+                            if (www.error != null)
+                                throw new LordedorException(LordedorException.ErrorCodes.Unknown, www.error);
                             return;
                         }
                         catch (Exception e)
@@ -573,8 +578,8 @@ namespace Lordedor.Cp.Api
                 #region [ Sync ]
 
                 /// <summary>
-                /// The server receives the default, but a transport error returns 0 rather than
-                /// iDefaultValue. A parse failure also yields 0.
+                /// The server receives the default, and a transport error returns iDefaultValue. A
+                /// parse failure yields 0.
                 /// </summary>
                 public int GetPref(String sKey, int iDefaultValue)
                 {
@@ -594,7 +599,7 @@ namespace Lordedor.Cp.Api
                             {
                             }
                             if (www.error != null)
-                                return 0;
+                                return iDefaultValue;
 
                             // XmlToInt never throws, so this catch does not see bad payloads.
                             return LordedorSerializer.XmlToInt(www.text);
@@ -668,8 +673,8 @@ namespace Lordedor.Cp.Api
                 #region [ Sync ]
 
                 /// <summary>
-                /// A transport error returns 0, not fDefaultValue. The default is sent using
-                /// culture-dependent formatting.
+                /// A transport error returns fDefaultValue. The default is sent in the invariant
+                /// format.
                 /// </summary>
                 public float GetPref(String sKey, float fDefaultValue)
                 {
@@ -682,14 +687,14 @@ namespace Lordedor.Cp.Api
                             var form = new WWWForm();
                             form.AddField("sSessionKey", _cpSession.SessionKey);
                             form.AddField("sKey", sKey);
-                            form.AddField("fDefaultValue", fDefaultValue.ToString());
+                            form.AddField("fDefaultValue", fDefaultValue.ToString(CultureInfo.InvariantCulture));
                             var www = new WWW(url, form);
 
                             while (!www.isDone)
                             {
                             }
                             if (www.error != null)
-                                return 0;
+                                return fDefaultValue;
 
                             return LordedorSerializer.XmlToFloat(www.text);
                         }
@@ -719,7 +724,7 @@ namespace Lordedor.Cp.Api
                         var form = new WWWForm();
                         form.AddField("sSessionKey", _cpSession.SessionKey);
                         form.AddField("sKey", sKey);
-                        form.AddField("fDefaultValue", fDefaultValue.ToString());
+                        form.AddField("fDefaultValue", fDefaultValue.ToString(CultureInfo.InvariantCulture));
 
                         var www = new WWW(sUrl, form);
 
@@ -761,7 +766,7 @@ namespace Lordedor.Cp.Api
                 #region [ Sync ]
 
                 /// <summary>
-                /// A transport error returns an empty string rather than sDefaultValue.
+                /// A transport error returns sDefaultValue.
                 /// </summary>
                 public string GetPref(String sKey, string sDefaultValue)
                 {
@@ -781,7 +786,7 @@ namespace Lordedor.Cp.Api
                             {
                             }
                             if (www.error != null)
-                                return String.Empty;
+                                return sDefaultValue;
                             return LordedorSerializer.XmlToString(www.text);
                         }
                         catch (Exception e)
