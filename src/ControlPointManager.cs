@@ -25,7 +25,7 @@ public class ControlPointManager : MonoBehaviour
     // Use this for initialization
     void Start()
     {
-        Screen.sleepTimeout = (int)SleepTimeout.SystemSetting; 
+        Screen.sleepTimeout = SleepTimeout.SystemSetting; 
         
         // Handlers are attached in Start, so they must be attached before any login, profile or
         // register call completes.

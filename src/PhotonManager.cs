@@ -73,7 +73,7 @@ public class PhotonManager : Photon.MonoBehaviour
         Debug.Log("Me conecté a fotón, fotón, fotón, fotón, fotooooooooón, fotooooooooooooooooooooón");
         // Keeps the screen awake while connected. OnDisconnectedFromPhoton restores the system
         // setting.
-        Screen.sleepTimeout = (int)SleepTimeout.NeverSleep;
+        Screen.sleepTimeout = SleepTimeout.NeverSleep;
     }
 
     void OnLeftRoom()
@@ -144,7 +144,7 @@ public class PhotonManager : Photon.MonoBehaviour
 
     void OnDisconnectedFromPhoton()
     {
-        Screen.sleepTimeout = (int)SleepTimeout.SystemSetting; 
+        Screen.sleepTimeout = SleepTimeout.SystemSetting; 
 
 
         Debug.Log("desconectado");
