@@ -94,7 +94,7 @@ public class PhotonControlCommunicator : Photon.MonoBehaviour
 		}
 		
 		[RPC]
-		public void OnButtonRemotePressed(byte buttonCode, int LordedorId){
+		public void OnButtonRemotePressed(byte buttonCode, int lordedorId){
 		}
 		
 		void OnPhotonSerializeView( PhotonStream stream, PhotonMessageInfo info ){

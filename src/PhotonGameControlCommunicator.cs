@@ -64,13 +64,13 @@ public class PhotonGameControlCommunicator : Photon.MonoBehaviour
 		}
 		
 		[RPC]
-		void GotoResultControl(int LordedorId, int cashEarned, int raceScore, int finalPosition , byte bGameType,  string[] sOthersPlayers)
+		void GotoResultControl(int lordedorId, int cashEarned, int raceScore, int finalPosition , byte bGameType,  string[] sOthersPlayers)
 		{
 			
 			string sPostMessage = string.Empty;
 			
 			
-			if(LordedorId == this._uiManager.getLordedorID() ){
+			if(lordedorId == _uiManager.getLordedorID() ){
 				
 			
 				//escribe el mensaje de acuerdo al tipo de juego

@@ -124,17 +124,17 @@ public class PhotonManager : Photon.MonoBehaviour
     /// </summary>
     void DestroyPhotonObjects()
     {
-        PhotonControlCommunicator[] photonObjects = FindObjectsOfType(typeof(PhotonControlCommunicator)) as PhotonControlCommunicator[];
-        PhotonGameControlCommunicator[] photonObjects1 = FindObjectsOfType(typeof(PhotonGameControlCommunicator)) as PhotonGameControlCommunicator[];
-        Debug.Log("Objetos ControlComm "+photonObjects.Length+" Obejtos GameControl "+photonObjects1.Length);
+        PhotonControlCommunicator[] controlCommunicators = FindObjectsOfType(typeof(PhotonControlCommunicator)) as PhotonControlCommunicator[];
+        PhotonGameControlCommunicator[] gameControlCommunicators = FindObjectsOfType(typeof(PhotonGameControlCommunicator)) as PhotonGameControlCommunicator[];
+        Debug.Log("Objetos ControlComm "+controlCommunicators.Length+" Obejtos GameControl "+gameControlCommunicators.Length);
 
-        foreach (PhotonControlCommunicator photonObject in photonObjects)
+        foreach (PhotonControlCommunicator photonObject in controlCommunicators)
         {
             Debug.Log("Destruyendo Control"+photonObject.gameObject.name);
             Destroy(photonObject.gameObject);
             Debug.Log("Destruido");
         }
-        foreach (PhotonGameControlCommunicator photonObject in photonObjects1)
+        foreach (PhotonGameControlCommunicator photonObject in gameControlCommunicators)
         {
             Debug.Log("Destruyendo GameControl" + photonObject.gameObject.name);
             Destroy(photonObject.gameObject);

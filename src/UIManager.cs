@@ -62,7 +62,7 @@ public class UIManager : MonoBehaviour {
 	private FacebookPlugin _fbPlugin;
 	public PhotonControlCommunicator photonGameControlObject;
 			
-	private UIRoot _camera;
+	private UIRoot _uiRoot;
 	public Vector3 accVector3  = Vector3.zero;
 	
 	//Facebook Variables
@@ -84,7 +84,7 @@ public class UIManager : MonoBehaviour {
 			
 	}
 	
-	private string buuu = "YOUR_FACEBOOK_ACCESS_TOKEN";
+	private string _sFbAccessTokenPlaceholder = "YOUR_FACEBOOK_ACCESS_TOKEN";
 
 	// Use this for initialization
 	void Start () {
@@ -93,7 +93,7 @@ public class UIManager : MonoBehaviour {
 		
 		cpManager = FindObjectOfType(typeof(ControlPointManager)) as ControlPointManager ;
 		
-		_camera = GameObject.Find("UI Root (2D)").GetComponent<UIRoot>();
+		_uiRoot = GameObject.Find("UI Root (2D)").GetComponent<UIRoot>();
 									
 		if( cpManager != null ){
 			cpManager.setUiManager(this);
@@ -464,7 +464,7 @@ public class UIManager : MonoBehaviour {
 				HideLoadingDialog();
 				bAccelerometerPanel = false;
 				Screen.orientation = ScreenOrientation.Portrait;
-				_camera.manualHeight = 930;
+				_uiRoot.manualHeight = 930;
 				pConnect.gameObject.SetActiveRecursively(true);
 				pControlSelection.gameObject.SetActiveRecursively(false);
 				pAccelerometer.gameObject.SetActiveRecursively(false);
@@ -486,7 +486,7 @@ public class UIManager : MonoBehaviour {
 				HideLoadingDialog();
 				bAccelerometerPanel = false;
 				Screen.orientation = ScreenOrientation.LandscapeLeft;
-				_camera.manualHeight = 595;
+				_uiRoot.manualHeight = 595;
 				pConnect.gameObject.SetActiveRecursively(false);
 				pControlSelection.gameObject.SetActiveRecursively(true);
 				pAccelerometer.gameObject.SetActiveRecursively(false);
@@ -503,7 +503,7 @@ public class UIManager : MonoBehaviour {
 				HideLoadingDialog();
 				bAccelerometerPanel = true;
 				Screen.orientation = ScreenOrientation.LandscapeLeft;
-				_camera.manualHeight = 595;
+				_uiRoot.manualHeight = 595;
 				pConnect.gameObject.SetActiveRecursively(false);
 				pControlSelection.gameObject.SetActiveRecursively(false);
 				pAccelerometer.gameObject.SetActiveRecursively(true);
@@ -520,7 +520,7 @@ public class UIManager : MonoBehaviour {
 				HideLoadingDialog();
 				bAccelerometerPanel = false;
 				Screen.orientation = ScreenOrientation.LandscapeLeft;
-				_camera.manualHeight = 595;
+				_uiRoot.manualHeight = 595;
 				pConnect.gameObject.SetActiveRecursively(false);
 				pControlSelection.gameObject.SetActiveRecursively(false);
 				pAccelerometer.gameObject.SetActiveRecursively(false);
@@ -536,7 +536,7 @@ public class UIManager : MonoBehaviour {
 				StopReadAccelerometer();
 				bAccelerometerPanel = false;
 				Screen.orientation = ScreenOrientation.Portrait;
-				_camera.manualHeight = 930;
+				_uiRoot.manualHeight = 930;
 				pConnect.gameObject.SetActiveRecursively(false);
 				pControlSelection.gameObject.SetActiveRecursively(false);
 				pAccelerometer.gameObject.SetActiveRecursively(false);
@@ -552,7 +552,7 @@ public class UIManager : MonoBehaviour {
 				StopReadAccelerometer();
 				bAccelerometerPanel = false;
 				Screen.orientation = ScreenOrientation.LandscapeLeft;
-				_camera.manualHeight = 595;
+				_uiRoot.manualHeight = 595;
 				pConnect.gameObject.SetActiveRecursively(false);
 				pControlSelection.gameObject.SetActiveRecursively(false);
 				pAccelerometer.gameObject.SetActiveRecursively(false);
@@ -567,7 +567,7 @@ public class UIManager : MonoBehaviour {
 				StopReadAccelerometer();
 				bAccelerometerPanel = false;
 			Screen.orientation = ScreenOrientation.LandscapeLeft;
-				_camera.manualHeight = 595;
+				_uiRoot.manualHeight = 595;
 				pConnect.gameObject.SetActiveRecursively(false);
 				pControlSelection.gameObject.SetActiveRecursively(false);
 				pAccelerometer.gameObject.SetActiveRecursively(false);
