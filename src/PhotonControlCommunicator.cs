@@ -84,8 +84,6 @@ public class PhotonControlCommunicator : Photon.MonoBehaviour
 		void Update ()
 		{
 			
-			string sClassName = (photonView.observed).GetType().ToString();
-			
 		}
 		
 		[RPC]

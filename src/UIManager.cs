@@ -407,11 +407,9 @@ public class UIManager : MonoBehaviour {
 	private IEnumerator getFBId(string sFbToken){
 		cpManager.NextPanel = PanelState.ROOM_CODE;
 		
-		string sFBObject = "https://graph.facebook.com/me?access_token=" + sFbToken;
+		string sFBObjectURL = "https://graph.facebook.com/me?access_token=" + sFbToken;
 		
-		WWW www = null;
-		
-		www = new WWW(sFBObject);
+		WWW www = new WWW(sFBObjectURL);
 			
 		yield return www;
 		
